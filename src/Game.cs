@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using HyperCasual;
 using HyperCasual.Ads;
-using HyperCasual.ExtraStage;
 using HyperCasual.StageSystem;
 using HyperCasual.User;
 using HyperCasual.Vibration;

@@ -11,6 +11,16 @@ public static class L
 
     const string LangSettingByUserKey = "LangSettingByUser";
 
+    public const int GAME_TITLE = 0;
+    public const int TAP_TO_START = 1;
+    public const int SKINS = 2;
+    public const int VIP = 3;
+    public const int DAILY = 4;
+    public const int UNLOCK_SKIN = 17;
+    public const int TUTORIAL_TITLE = 18;
+    public const int TUTORIAL_TEXT1 = 19;
+    public const int TUTORIAL_TEXT2 = 20;
+
     //ここに設定を入力する
     #region Custom
 

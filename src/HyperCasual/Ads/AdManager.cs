@@ -72,7 +72,7 @@ namespace HyperCasual.Ads
         {
             get
             {
-                return false;
+                return banner != null && banner.IsShown;
             }
         }
 
@@ -217,7 +217,12 @@ namespace HyperCasual.Ads
         private DateTime datetimeOnLastRewardSuccess = DateTime.MinValue;
         public bool ShouldShowAd(string key)
         {
-            return false;
+            Condition condition;
+            if (!conditionsToShow.TryGetValue(key, out condition))
+            {
+                return true;
+            }
+            return condition.IsMet();
         }
 
         public void SetConditionToShow(string key, Condition condition)
@@ -697,18 +702,89 @@ namespace HyperCasual.Ads
 
         public void ShowBanner(Action onSuccess = null, Action<Error> onFailure = null)
         {
+            _ShowBanner(DefaultBannerAdKey, bannerPosition, onSuccess, onFailure);
         }
 
         public void ShowBanner(MoPubBase.AdPosition position, Action onSuccess = null, Action<Error> onFailure = null)
         {
+            _ShowBanner(DefaultBannerAdKey, position, onSuccess, onFailure);
         }
 
+        /// <summary>
+        /// The checks run in _ShowInterstitial's order. A banner already loaded at this position is
+        /// shown again; otherwise one is created there, and OnBannerLoaded or OnBannerFailed reports.
+        /// </summary>
         private void _ShowBanner(string key, MoPubBase.AdPosition position, Action onSuccess, Action<Error> onFailure)
         {
+            if (!isAvailable || !useBanner)
+            {
+                if (onFailure != null)
+                {
+                    onFailure(Error.NotAvailable);
+                }
+                return;
+            }
+            if (!ConsentManager.Instance.IsDecided)
+            {
+                if (onFailure != null)
+                {
+                    onFailure(Error.NotDecidedConsent);
+                }
+                ConsentManager.Instance.Init();
+                return;
+            }
+
+            if (!string.IsNullOrEmpty(unityProductIdForStopLoadingBanner) && PurchaseManager.Instance.HasProduct(unityProductIdForStopLoadingBanner))
+            {
+                if (onFailure != null)
+                {
+                    onFailure(Error.SkippedByProduct);
+                }
+                return;
+            }
+
+            if (!ShouldShowAd(key))
+            {
+                if (onFailure != null)
+                {
+                    onFailure(Error.SkippedByConditionToShow);
+                }
+                return;
+            }
+
+            if (!IsInitedAds)
+            {
+                if (onFailure != null)
+                {
+                    onFailure(Error.NotInitedYet);
+                }
+                return;
+            }
+
+            bannerKey = key;
+            if (banner.IsLoaded && banner.Position == position)
+            {
+                banner.Show();
+                if (onSuccess != null)
+                {
+                    onSuccess();
+                }
+            }
+            else
+            {
+                onSuccessBanner = onSuccess;
+                onFailureBanner = onFailure;
+                banner.Destroy();
+                banner.Load(position);
+            }
         }
 
         public void HideBanner()
         {
+            if (banner != null)
+            {
+                banner.Hide();
+            }
         }
 
         /// <summary>
@@ -1209,10 +1285,12 @@ namespace HyperCasual.Ads
 
         public void ShowBannerWithKey(string key, Action onSuccess, Action<Error> onFailure)
         {
+            _ShowBanner(key, bannerPosition, onSuccess, onFailure);
         }
 
         public void ShowBannerWithKey(string key, MoPubBase.AdPosition position, Action onSuccess, Action<Error> onFailure)
         {
+            _ShowBanner(key, position, onSuccess, onFailure);
         }
 
         public void ShowInterstitialWithKey(string key, Action onSuccess, Action<Error> onFailure)
