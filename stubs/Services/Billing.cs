@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 // Stands in for the app store's billing service. Every purchase is answered unpaid, a restore
-// restores nothing; only a test's own call marks a product owned.
+// restores only what is owned: nothing, unless a test's own call marked a product owned.
 public static class Billing
 {
     private static readonly HashSet<string> owned = new HashSet<string>();
@@ -27,6 +27,6 @@ public static class Billing
 
     public static void Restore(Action<string[]> onRestored)
     {
-        onRestored(new string[0]);
+        onRestored(new List<string>(owned).ToArray());
     }
 }
