@@ -102,9 +102,18 @@ public static class Program
         return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    /// <summary>Each shown CanvasGroup by name with the texts, images and buttons under it, then the texts under none.</summary>
+    /// <summary>
+    /// Each player (its skin, position, and a jump or raised flag), each shown CanvasGroup by name with the texts, images
+    /// and buttons under it, then the texts under none.
+    /// </summary>
     static void Show()
     {
+        foreach (var player in EngineHost.LiveObjects().Select(go => go.GetComponent<Player>()).Where(p => p != null))
+        {
+            var sprites = player.GetComponentsInChildren<SpriteRenderer>();
+            Console.WriteLine("{" + player.name + " " + sprites[0].sprite + " at " + player.transform.position
+                + (player.IsGoalJumping ? " jumping" : "") + (sprites[1].enabled ? " flag" : "") + "}");
+        }
         var canvases = EngineHost.LiveObjects().Where(go => go.GetComponent<CanvasGroup>() != null).ToList();
         foreach (var canvas in canvases.Where(c => c.GetComponent<CanvasGroup>().alpha > 0f))
         {
