@@ -51,8 +51,22 @@ public static class Program
             case "press": EngineHost.SetMouseButton(true); break;
             case "release": EngineHost.SetMouseButton(false); break;
             case "move": player.transform.position = new Vector3(Number(words[1]), Number(words[2])); break;
-            case "collide": EngineHost.Collide(player.gameObject, Holder(words[1])); break;
-            case "trigger": EngineHost.Trigger(player.gameObject, Holder(words[1])); break;
+            case "collide":
+            case "trigger":
+                var other = Holder(words[1]);
+                if (other == null)
+                {
+                    Console.WriteLine("no active " + words[1]);
+                }
+                else if (words[0] == "collide")
+                {
+                    EngineHost.Collide(player.gameObject, other);
+                }
+                else
+                {
+                    EngineHost.Trigger(player.gameObject, other);
+                }
+                break;
             case "call": Call(words[1], words.Skip(2).FirstOrDefault()); break;
             case "show": Show(); break;
             case "prefs":
@@ -76,7 +90,7 @@ public static class Program
     static GameObject Holder(string typeName)
     {
         var type = FindType(typeName);
-        return EngineHost.LiveObjects().First(go => go.GetComponents<Component>().Any(type.IsInstanceOfType));
+        return EngineHost.LiveObjects().FirstOrDefault(go => go.GetComponents<Component>().Any(type.IsInstanceOfType));
     }
 
     /// <summary>A public method of the scene's component of that type, as a button's onClick calls it, or a public static one.</summary>
@@ -139,7 +153,7 @@ public static class Program
                     Console.WriteLine("  " + text.text.TrimEnd('\n').Replace("\n", " / "));
                     break;
                 case Image image when image.enabled:
-                    Console.WriteLine("  (" + image.name + ": " + ColorName(image.color) + ")");
+                    Console.WriteLine("  (" + image.name + ": " + ColorName(image.color) + (image.fillAmount < 1f ? image.fillAmount.ToString(" 0.00", System.Globalization.CultureInfo.InvariantCulture) : "") + ")");
                     break;
                 case Button button:
                     Console.WriteLine("  <" + button.name + ">");
