@@ -35,23 +35,14 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 /// <summary>
 /// A component the scene holds once, made on a new GameObject when the scene has none.
 /// </summary>
-public class AutoCreateSingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
+public class AutoCreateSingletonMonoBehaviour<T> : SingletonMonoBehaviour<T> where T : MonoBehaviour
 {
-    private static T instance;
-
-    public static T Instance
+    public static new T Instance
     {
         get
         {
-            if (instance == null)
-            {
-                instance = FindObjectOfType<T>();
-                if (instance == null)
-                {
-                    instance = new GameObject(typeof(T).Name).AddComponent<T>();
-                }
-            }
-            return instance;
+            var instance = SingletonMonoBehaviour<T>.Instance;
+            return instance != null ? instance : new GameObject(typeof(T).Name).AddComponent<T>();
         }
     }
 }
