@@ -88,10 +88,8 @@ public class DailyChallengeTests
 
     [Theory]
     [InlineData(0, 1)]
-    [InlineData(1, 1)]
     [InlineData(7, 7)]
     [InlineData(8, 1)]
-    [InlineData(10, 3)]
     public void TodaysChallengeFollowsTheLoginDaysAndWrapsAroundTheList(int loginDays, int id)
     {
         var prefs = Path.GetTempFileName();

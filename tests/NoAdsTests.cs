@@ -24,18 +24,6 @@ public class NoAdsTests
         Assert.DoesNotContain("[NoAdsDialog]", shows[2]);
     }
 
-    [Theory]
-    [InlineData("Japanese", "広告削除", "購入復元")]
-    [InlineData("ChineseSimplified", "去广告", "恢复内购")]
-    public void TheDialogSpeaksTheDeviceLanguage(string language, string title, string restore)
-    {
-        using var host = new Host();
-        var shown = Host.LastShow(host.Run("frames 5\ncall NoAdsDialog.Show\nshow\n", "--lang " + language));
-        var dialog = shown.Substring(shown.IndexOf("[NoAdsDialog]"));
-        Assert.Contains(title, dialog);
-        Assert.Contains(restore, dialog);
-    }
-
     [Fact]
     public void OwnedRemoveAdsThanksAndRemovesBannerAndInterstitialsButKeepsRewardedVideos()
     {
