@@ -25,18 +25,6 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !this;
         public override int GetHashCode() => base.GetHashCode();
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            var clone = EngineHost.Clone(original, null, out var root);
-            return EngineHost.Wake(root, clone);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            var clone = EngineHost.Clone(original, parent, out var root);
-            return EngineHost.Wake(root, clone);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return Instantiate(original, position, rotation, null);
@@ -86,8 +74,6 @@ namespace UnityEngine
             transform = Attach(new Transform());
             EngineHost.Register(this);
         }
-
-        public GameObject() : this("New Game Object") { }
 
         public Transform transform { get; }
 
