@@ -6,8 +6,8 @@ using Xunit;
 public class CrownTrophyTests
 {
     const string Level2 = "MaxClearStageID=1";
-    const string Launch = "frames 20\ncall Game.GamePreparation\ncall Game.GameStart\n";
-    const string Land = "move 14 -1\ncollide Goal\nframes 120\nshow\n";
+    const string Launch = LevelTests.Launch;
+    const string Land = LevelTests.Land;
     const string Slow = "frames 300\n";
 
     [Fact]

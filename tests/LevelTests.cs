@@ -5,8 +5,8 @@ using Xunit;
 
 public class LevelTests
 {
-    const string Launch = "frames 20\ncall Game.GamePreparation\ncall Game.GameStart\n";
-    const string Land = "move 14 -1\ncollide Goal\nframes 120\nshow\n";
+    internal const string Launch = "frames 20\ncall Game.GamePreparation\ncall Game.GameStart\n";
+    internal const string Land = "move 14 -1\ncollide Goal\nframes 120\nshow\n";
 
     [Fact]
     public void TutorialBoardShowsOnceThenHoldAndReleasePromptsPauseTheFirstLevel()
