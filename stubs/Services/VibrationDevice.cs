@@ -1,13 +1,7 @@
-// Stands in for the device's haptic engine: it records the impacts it is asked for.
+// Stands in for the device's haptic engine: there is no motor here, so an impact does nothing.
 public static class VibrationDevice
 {
-    public static int Count { get; private set; }
-
-    public static string LastImpact { get; private set; }
-
     public static void Impact(string style)
     {
-        Count++;
-        LastImpact = style;
     }
 }
