@@ -53,7 +53,12 @@ public static class Program
             case "move": player.transform.position = new Vector3(Number(words[1]), Number(words[2])); break;
             case "collide":
             case "trigger":
-                var other = Holder(words[1]);
+                var type = FindType(words[1]);
+                if (type == null)
+                {
+                    break;
+                }
+                var other = Holder(type);
                 if (other == null)
                 {
                     Console.WriteLine("no active " + words[1]);
@@ -81,15 +86,20 @@ public static class Program
 
     static float Number(string text) => float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 
+    /// <summary>A type of the game's own assembly; a name that is none prints `unknown type NAME`.</summary>
     static Type FindType(string name)
     {
-        return new[] { typeof(Game).Assembly, typeof(EngineHost).Assembly }.SelectMany(a => a.GetTypes()).First(t => t.Name == name);
+        var type = typeof(Game).Assembly.GetTypes().FirstOrDefault(t => t.Name == name);
+        if (type == null)
+        {
+            Console.WriteLine("unknown type " + name);
+        }
+        return type;
     }
 
     /// <summary>The first active object holding a component of that type.</summary>
-    static GameObject Holder(string typeName)
+    static GameObject Holder(Type type)
     {
-        var type = FindType(typeName);
         return EngineHost.LiveObjects().FirstOrDefault(go => go.GetComponents<Component>().Any(type.IsInstanceOfType));
     }
 
@@ -98,6 +108,10 @@ public static class Program
     {
         var dot = target.LastIndexOf('.');
         var type = FindType(target.Substring(0, dot));
+        if (type == null)
+        {
+            return;
+        }
         var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .First(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == (argument == null ? 0 : 1));
         object instance = null;

@@ -82,8 +82,13 @@ public class AdTests
     public void AdsThatFailedToLoadAreRequestedAgainOnceOnline()
     {
         using var host = AtLevel3();
-        var output = host.Run("frames 20\ncall Application.set_internetReachability ReachableViaLocalAreaNetwork\nframes 10\n"
-            + Start + Fail + Retry + Fail + "show\n", "--offline");
+        // The network comes back once the first interstitial has failed to load.
+        var output = host.Run(Start + Fail + Retry + Fail + "show\n", "--offline", t =>
+        {
+            var reachability = t("UnityEngine.Application").GetProperty("internetReachability");
+            t("MoPubManager").GetEvent("OnInterstitialFailedEvent").AddEventHandler(null, new Action<string, string>((id, error) =>
+                reachability.SetValue(null, Enum.Parse(reachability.PropertyType, "ReachableViaLocalAreaNetwork"))));
+        });
         Assert.Equal(1, Count(output, "[ad] interstitial shown"));
         Assert.Contains("Skip Level", Shows(output)[0]);
     }

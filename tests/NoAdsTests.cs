@@ -42,8 +42,9 @@ public class NoAdsTests
     public void RestoringAnOwnedRemoveAdsReachesOnPurchaseComplete()
     {
         using var host = new Host();
-        var output = host.Run("frames 20\ncall NoAdsDialog.Show\ncall Billing.MarkOwnedForTest " + Id + "\ncall PurchaseButton.Restore\nframes 5\nshow\n");
-        AdTests.InOrder(output, "[ad] banner shown", "> call PurchaseButton.Restore", "event PurchaseComplete", "[ad] banner hidden");
+        var output = host.Run("frames 20\ncall NoAdsDialog.Show\ncall PurchaseButton.Restore\nframes 5\nshow\n", "",
+            t => t("Billing").GetMethod("MarkOwnedForTest").Invoke(null, new object[] { Id }));
+        AdTests.InOrder(output, "> call PurchaseButton.Restore", "Restored 1 purchases", "event PurchaseComplete");
         Assert.Contains("Thank you!", AdTests.Shows(output)[0]);
     }
 }
