@@ -1,7 +1,6 @@
 using HyperCasual;
 using HyperCasual.Ads;
 using HyperCasual.Consent;
-using HyperCasual.Store.Purchase;
 using HyperCasual.Store.Rate;
 using HyperCasual.User;
 using UnityEngine;
@@ -17,7 +16,6 @@ public static class Startup
         Game.IsNewLogin = UserDataManager.Instance.CountLogin();
         SingletonMonoBehaviour<ApplicationStatusDetector>.CreateInstance();
         ConsentManager.Instance.Init();
-        PurchaseManager.Instance.Init();
         SettingsObject<RateManager>.Instance.Init();
         var ads = SettingsObject<AdManager>.Instance;
         ads.Init();

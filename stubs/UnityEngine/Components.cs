@@ -92,12 +92,10 @@ namespace UnityEngine
         public bool interactable = true;
     }
 
-    /// <summary>No sound here: Play only counts.</summary>
+    /// <summary>No sound here: Play does nothing.</summary>
     public class AudioSource : Behaviour
     {
-        public int PlayCount { get; private set; }
-
-        public void Play() => PlayCount++;
+        public void Play() { }
     }
 
     public class Camera : Behaviour
@@ -121,29 +119,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method)]
     public class RuntimeInitializeOnLoadMethodAttribute : Attribute
     {
-        public RuntimeInitializeOnLoadMethodAttribute() { }
-
         public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { }
     }
 }
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public delegate void UnityAction<T0>(T0 arg0);
-
-    public class UnityEvent
-    {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) => listeners.Add(call);
-
-        public void Invoke()
-        {
-            foreach (var listener in listeners.ToArray()) listener();
-        }
-    }
 
     public class UnityEvent<T0>
     {
@@ -188,6 +170,5 @@ namespace UnityEngine.UI
     public class Button : Behaviour
     {
         public bool interactable = true;
-        public Events.UnityEvent onClick = new Events.UnityEvent();
     }
 }

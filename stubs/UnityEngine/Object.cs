@@ -260,7 +260,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Loads a ScriptableObject asset: Resources/NAME.json beside the program, its keys the serialized field names.</summary>
+    /// <summary>Loads a ScriptableObject asset: Resources/NAME.json beside the program, its keys the serialized field names, its values strings.</summary>
     public static class Resources
     {
         public static T Load<T>(string path) where T : Object
@@ -273,30 +273,13 @@ namespace UnityEngine
             var asset = Activator.CreateInstance(typeof(T), true);
             using (var json = JsonDocument.Parse(File.ReadAllText(file)))
             {
-                Fill(asset, json.RootElement);
+                foreach (var property in json.RootElement.EnumerateObject())
+                {
+                    var field = EngineHost.SerializedFields(typeof(T)).First(f => f.Name == property.Name);
+                    field.SetValue(asset, property.Value.GetString());
+                }
             }
             return (T)asset;
-        }
-
-        static void Fill(object target, JsonElement json)
-        {
-            foreach (var property in json.EnumerateObject())
-            {
-                var field = EngineHost.SerializedFields(target.GetType()).First(f => f.Name == property.Name);
-                field.SetValue(target, Read(field.FieldType, property.Value, field.GetValue(target)));
-            }
-        }
-
-        static object Read(Type type, JsonElement json, object current)
-        {
-            if (type == typeof(string)) return json.GetString();
-            if (type == typeof(bool)) return json.GetBoolean();
-            if (type == typeof(int)) return json.GetInt32();
-            if (type == typeof(float)) return json.GetSingle();
-            if (type.IsEnum) return json.ValueKind == JsonValueKind.String ? Enum.Parse(type, json.GetString()) : Enum.ToObject(type, json.GetInt32());
-            var value = current ?? Activator.CreateInstance(type, true);
-            Fill(value, json);
-            return value;
         }
     }
 }

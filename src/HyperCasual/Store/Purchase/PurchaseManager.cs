@@ -6,18 +6,11 @@ namespace HyperCasual.Store.Purchase
     /// <summary>
     /// Purchases and restores through the app store's billing service.
     /// </summary>
-    public class PurchaseManager : IInitializable
+    public class PurchaseManager
     {
         public const string RemoveAdsProductId = "com.torravan.slingjump.removeads";
 
         public static PurchaseManager Instance { get; } = new PurchaseManager();
-
-        public bool IsInitialized { get; private set; }
-
-        public void Init()
-        {
-            IsInitialized = true;
-        }
 
         public bool HasProduct(string unityProductId)
         {

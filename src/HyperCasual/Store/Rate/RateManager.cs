@@ -5,7 +5,7 @@ namespace HyperCasual.Store.Rate
     /// <summary>
     /// Asks the store to show its review prompt, at most once ever.
     /// </summary>
-    public class RateManager : SettingsObject<RateManager>, IInitializable
+    public class RateManager : SettingsObject<RateManager>
     {
         private const string RateDialogShownKey = "RateDialogShown";
 
