@@ -152,7 +152,7 @@ public class ExcellentResult : MonoBehaviour
     /// </summary>
     IEnumerator ShowCrown()
     {
-        var fromScale = transform.localScale;
+        var fromScale = crownImage.transform.localScale;
         var toScale = fromScale;
         toScale *= 1.5f;
         var fromColor = Color.gray;

@@ -33,8 +33,9 @@ public class UnlockDialog : MonoBehaviour
         skinImage.sprite = skinSprite;
         unlockText.text = unlockCondition;
         unlockTitleLabel.text = L.Loc(L.UNLOCK_SKIN);
-        // This coroutine never ends on its own. Each call to Show starts another one, and Hide
-        // does not stop them.
+        // This coroutine never ends on its own, so the one that an earlier Show started is
+        // stopped first.
+        StopAllCoroutines();
         StartCoroutine(RotateLight());
         StartCoroutine(_Show());
     }

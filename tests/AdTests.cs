@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using HyperCasual.Ads;
 using HyperCasual.Conditions;
 using HyperCasual.Store.Purchase;
@@ -88,6 +89,28 @@ public class AdTests
             var reachability = t("UnityEngine.Application").GetProperty("internetReachability");
             t("MoPubManager").GetEvent("OnInterstitialFailedEvent").AddEventHandler(null, new Action<string, string>((id, error) =>
                 reachability.SetValue(null, Enum.Parse(reachability.PropertyType, "ReachableViaLocalAreaNetwork"))));
+        });
+        Assert.Equal(1, Count(output, "[ad] interstitial shown"));
+        Assert.Contains("Skip Level", Shows(output)[0]);
+    }
+
+    [Fact]
+    public void AdsThatExpiredBeforeBeingShownAreRequestedAgain()
+    {
+        using var host = AtLevel3();
+        // Both preloaded ads expire when the banner loads, the frame after they did.
+        var output = host.Run(Start + Fail + Retry + Fail + "show\n", "", t =>
+        {
+            var manager = t("MoPubManager");
+            var expired = false;
+            manager.GetEvent("OnAdLoadedEvent").AddEventHandler(null, new Action<string, float>((id, height) =>
+            {
+                foreach (var name in expired ? new string[0] : new[] { "OnInterstitialExpiredEvent", "OnRewardedVideoExpiredEvent" })
+                {
+                    ((Delegate)manager.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke(id);
+                }
+                expired = true;
+            }));
         });
         Assert.Equal(1, Count(output, "[ad] interstitial shown"));
         Assert.Contains("Skip Level", Shows(output)[0]);

@@ -792,7 +792,10 @@ namespace HyperCasual.Ads
         /// </summary>
         public void DestroyBanner()
         {
-            banner.Destroy();
+            if (banner != null)
+            {
+                banner.Destroy();
+            }
         }
         private void OnBannerLoaded(string adUnitId, float height)
         {
@@ -1038,14 +1041,22 @@ namespace HyperCasual.Ads
         }
 
         /// <summary>
-        /// An expired interstitial is only marked not loaded. No reload is scheduled, so a new
-        /// request waits for another failure or dismissal.
+        /// An expired interstitial is marked not loaded and requested again after
+        /// intervalToRerequest, as after a failure.
         /// </summary>
         private void OnInterstitialExpired(string adUnitId)
         {
             ShowLog("OnInterstitialExpired: " + adUnitId);
 
             interstitial.IsLoaded = false;
+
+            SingletonMonoBehaviour<MainThreadActionContainer>.Instance.AddActionOnUpdate(() =>
+            {
+                SingletonMonoBehaviour<ApplicationStatusDetector>.Instance.DoAfterSeconds(intervalToRerequest.ToTotalSeconds(), () =>
+                {
+                    interstitial.Load();
+                });
+            });
         }
 
         #endregion
@@ -1270,8 +1281,8 @@ namespace HyperCasual.Ads
         }
 
         /// <summary>
-        /// An expired video is marked not loaded without a reload request, unlike a failed or
-        /// closed one.
+        /// An expired video is marked not loaded and requested again after intervalToRerequest,
+        /// like a failed or closed one.
         /// </summary>
         private void OnRewardedVideoExpired(string adUnitId)
         {
@@ -1279,6 +1290,14 @@ namespace HyperCasual.Ads
 
             rewardBasedVideo.IsShown = false;
             rewardBasedVideo.IsLoaded = false;
+
+            SingletonMonoBehaviour<MainThreadActionContainer>.Instance.AddActionOnUpdate(() =>
+            {
+                SingletonMonoBehaviour<ApplicationStatusDetector>.Instance.DoAfterSeconds(intervalToRerequest.ToTotalSeconds(), () =>
+                {
+                    rewardBasedVideo.Load();
+                });
+            });
         }
 
         #endregion
