@@ -98,18 +98,22 @@ public class AdTests
     public void AdsThatExpiredBeforeBeingShownAreRequestedAgain()
     {
         using var host = AtLevel3();
-        // Both preloaded ads expire when the banner loads, the frame after they did.
+        // Both preloaded ads expire when the first banner loads, just after they loaded.
         var output = host.Run(Start + Fail + Retry + Fail + "show\n", "", t =>
         {
             var manager = t("MoPubManager");
             var expired = false;
             manager.GetEvent("OnAdLoadedEvent").AddEventHandler(null, new Action<string, float>((id, height) =>
             {
-                foreach (var name in expired ? new string[0] : new[] { "OnInterstitialExpiredEvent", "OnRewardedVideoExpiredEvent" })
+                if (expired)
+                {
+                    return;
+                }
+                expired = true;
+                foreach (var name in new[] { "OnInterstitialExpiredEvent", "OnRewardedVideoExpiredEvent" })
                 {
                     ((Delegate)manager.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke(id);
                 }
-                expired = true;
             }));
         });
         Assert.Equal(1, Count(output, "[ad] interstitial shown"));
